@@ -35,6 +35,8 @@ namespace Prime31
         internal static void Reset()
         {
             player = null;
+            scores.Clear();
+            achievements.Clear();
             GPGManager.Reset();
         }
 
