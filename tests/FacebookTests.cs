@@ -48,7 +48,7 @@ public class FacebookTests : SceneTest
 
         Type("", "ShareButton OnMouseDown");
         Assert.Equal(-100f, GameObject.Find("ShareButton").transform.localPosition.x);
-        Assert.Equal(2, output.ToString().Split(FeedPost).Length - 1);
+        Assert.Equal(2, Count(FeedPost));
         Assert.Equal(5120, Coins);
     }
 
@@ -68,7 +68,7 @@ public class FacebookTests : SceneTest
         PlayerPrefs.SetInt(GameEnums.TotalCoins, 100);
         LogIn();
         Type("yes\nyes\n", "InviteButton OnMouseDown", "InviteButton OnMouseDown");
-        Assert.Equal(2, output.ToString().Split("Successfully shared").Length - 1);
+        Assert.Equal(2, Count("Successfully shared"));
         Assert.Equal(160, Coins);
 
         FBMainMenu.SharedDone = false;

@@ -5,8 +5,6 @@ using Xunit;
 
 public class PlayGamesTests : SceneTest
 {
-    int Count(string text) => output.ToString().Split(text).Length - 1;
-
     [Fact]
     public void CollectedObjectCountersAreStoredOnTheFirstStartAndLoadedLater()
     {

@@ -35,6 +35,9 @@ public abstract class SceneTest : IDisposable
             Program.Execute(line);
     }
 
+    /// <summary>How many times the run printed the text.</summary>
+    protected int Count(string text) => output.ToString().Split(text).Length - 1;
+
     protected string Caption(string button) => GameObject.Find(button).GetComponent<UnityEngine.UI.Text>().text;
 
     public void Dispose() => Console.SetOut(console);
