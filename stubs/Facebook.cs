@@ -23,6 +23,7 @@ namespace Facebook.Unity
     public interface IShareResult
     {
         string Error { get; }
+        bool Cancelled { get; }
     }
 
     public interface IGraphResult
